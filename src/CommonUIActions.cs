@@ -1,0 +1,14 @@
+using UnityEngine;
+using PathologicalGames;
+using DG.Tweening;
+
+/// <summary>
+/// Base class; SampleAction does nothing and is meant to be overridden.
+/// </summary>
+public class CommonUIActions : MonoBehaviour {
+
+	protected virtual void SampleAction()
+	{
+
+	}
+}
