@@ -21,3 +21,11 @@ public static class GameEnums {
 
 
 }
+
+public enum GameMode { normal, oneWayLoop, twoWayLoop, challenge, multiplay, help, carRandom }
+
+public enum WorldMode { day, night }
+
+public enum Difficulty { easy, medium, hard, extremeHard }
+
+public enum themeType { oneway, twoway }

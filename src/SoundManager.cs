@@ -165,7 +165,7 @@ public class SoundManager : MonoBehaviour {
 	/// <summary>
 	/// clipIndex must lie within bg_music_clip. An empty slot is ignored.
 	/// </summary>
-	public void PlayBgOf(int clipIndex,bool needLoop,float _delay=0f){
+	public void PlayBgOf(int clipIndex,bool needLoop=true,float _delay=0f){
 		
 		if(bg_music_clip[clipIndex]==null){
 			return;	

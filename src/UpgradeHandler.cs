@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using DG.Tweening;
-using PathologicalGames;
 using UnityEngine.UI;
 using UnityEngine.SceneManagement;
 
