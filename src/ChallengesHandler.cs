@@ -274,14 +274,12 @@ public class ChallengesHandler : MonoBehaviour {
             SoundManager.obj.StopBgM();
             SoundManager.obj.PlaySource3Clip(5, 0, " no char sound");
             UIHandler.Instance.ShowPage(2,4f);
+            GameManager.coinsCollected += 70;
             UIHandler.Instance.ShowScores();
 
             if(completeEffect)
             completeEffect.SetActive(true);
             GameManager.isPause = true;
-            // Completion reward of 70 coins is added after the check, so it does not affect this
-            // evaluation.
-            GameManager.coinsCollected += 70;
             CancelInvoke("ValidateScore");
             CancelInvoke("ValidateCoins");
             CancelInvoke("ValidateTarget");

@@ -48,15 +48,13 @@ public class ChallengesUi : MonoBehaviour {
 			point.transform.localPosition += Vector3.right * (600 * _challengesHandler._challanges[ChallengesHandler.currentChallenge]._targets.targetDistances[i] / _challengesHandler._challanges[ChallengesHandler.currentChallenge].taregetDistance);
 		}
 		timeDuration = new TimeSpan(0, 0, ChallengesHandler.Instance._challanges[ChallengesHandler.currentChallenge]._targets.targetDurations[ChallengesHandler.Instance.currentTarget]);
-		// TimeSpan is immutable and Add returns a new value, so this result is discarded and the
-		// duration stays as given.
-		timeDuration.Add(TimeSpan.FromSeconds(10));
+		timeDuration = timeDuration.Add(TimeSpan.FromSeconds(10));
 		initTime = DateTime.Now;
 	}
 	public void InitTimer(int val)
 	{
 		timeDuration = new TimeSpan(0, 0, val);
-		timeDuration.Add(TimeSpan.FromSeconds(10));
+		timeDuration = timeDuration.Add(TimeSpan.FromSeconds(10));
 		initTime = DateTime.Now;
 	}
 	// Update is called once per frame

@@ -310,12 +310,17 @@ public class GameManager : MonoBehaviour {
 
 	public void ChangeWorldCurve (bool needLerp)
 	{
+		curveVal = needLerp ? Vector4.Lerp (curveVal, targetVector, Time.deltaTime) : targetVector;
+		foreach (Material mat in allMaterials) {
+			mat.SetVector ("_QOffset", curveVal);
+		}
 	}
 
 	void Update () {
 		if (isPause) {
 			return;
 		}
+		ChangeWorldCurve (true);
 		// Distance is the rounded z position plus bonusDistance, so the shown score moves in whole
 		// units.
 		distance = Mathf.RoundToInt(_player.transform.position.z)+bonusDistance;
@@ -334,6 +339,7 @@ public class GameManager : MonoBehaviour {
 
 				UIHandler.Instance.myName_results.text = PlayerPrefs.GetString (GameEnums.ProfileName) + " WON";
 				UIHandler.Instance.oppName_results.text = UIHandler.multiplayerNames[UIHandler._randOppName];
+				UIHandler.Instance.textfields [7].text = "YOU WON";
 				UIHandler.Instance.textfields [6].text = "Distance: " + distance + " Meters";
 
 				PlayerPrefs.SetInt (GameEnums.MultiplayWins, PlayerPrefs.GetInt (GameEnums.MultiplayWins) + 1);

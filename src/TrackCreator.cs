@@ -212,10 +212,9 @@ public class TrackCreator : MonoBehaviour
 
             if (currentSet == subwaySet || currentSet == bridgeSet)
             {
-                 // Coins are always created on the A copy, even when B was the one just placed.
-                 if (_currentTheme[currentSet].A.GetComponent<SpecialTrack>())
+                 if (currentTrack.GetComponent<SpecialTrack>())
                  {
-                     _currentTheme[currentSet].A.GetComponent<SpecialTrack>().CreateCoins();
+                     currentTrack.GetComponent<SpecialTrack>().CreateCoins();
                  }
             }
             lastSet = currentSet;

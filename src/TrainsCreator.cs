@@ -98,6 +98,7 @@ public class TrainsCreator : MonoBehaviour
 
     public void SetInterval(float _val)
     {
+        _interval = _val;
     }
 
     [SerializeField] private bool needTrains;

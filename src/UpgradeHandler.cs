@@ -194,7 +194,7 @@ public class UpgradeHandler : MonoBehaviour
 			PlayerPrefsX.SetBoolArray (GameEnums.charactersBought, unlocked);
 		}
 		if(Instance)
-			Instance.unlockAllBtn.interactable = Instance.IsAllUnlocked();
+			Instance.unlockAllBtn.interactable = !Instance.IsAllUnlocked();
 	}
 	public bool IsAllUnlocked()
 	{

@@ -22,7 +22,7 @@ namespace PelnoRen
 				txt.text = string.Empty + StoreManager.GetCoins ();
 			}
 		}
-        void Disable()
+        void OnDisable()
         {
             StoreManager.coinsUpdatedEvent -= updateCoins;
         }
