@@ -81,7 +81,7 @@ public class iTween : MonoBehaviour
         if (scaling)
             transform.localScale = v;
         else if (onupdate != null)
-            gameObject.SendMessage(onupdate, ints ? (int)MathF.Round(v.x) : v.x);
+            gameObject.SendMessage(onupdate, ints ? (object)(int)MathF.Round(v.x) : v.x);
         if (end)
             Destroy(this);
     }

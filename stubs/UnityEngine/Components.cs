@@ -64,7 +64,7 @@ namespace UnityEngine
             {
                 if (!instanced)
                 {
-                    m_Materials = Array.ConvertAll(m_Materials, m => m == null ? null : new Material(m));
+                    m_Materials = Array.ConvertAll(m_Materials, m => new Material(m));
                     instanced = true;
                 }
                 return m_Materials;
