@@ -131,6 +131,8 @@ public class RaceTests : GameTest
         Assert.Equal("Overtakes : " + GameManager.Instance.overtakes, TextOf("Overtakes"));
         Assert.Equal(1, StoreManager.GetCoins());
         Assert.Equal(distance, PlayerPrefs.GetInt(GameEnums.bestDistance));
+        Do("tap WatchVideo");
+        Assert.Equal(501, StoreManager.GetCoins());
         Do("tap Retry");
         Assert.Equal("Menu", SceneManager.GetActiveScene().name);
         Assert.True(Shown("BikeChoice"));
