@@ -109,7 +109,6 @@ namespace UnityEngine
         public float speed = 1;
 
         public void SetInteger(string name, int value) => integers[name] = value;
-        public int GetInteger(string name) => integers.TryGetValue(name, out var v) ? v : 0;
     }
 
     public class AudioClip : Object { }

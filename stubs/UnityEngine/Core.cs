@@ -442,11 +442,6 @@ namespace UnityEngine
         {
             return gameObject_.GetComponentInParent<T>();
         }
-
-        public void SendMessage(string methodName, object value)
-        {
-            gameObject_.SendMessage(methodName, value);
-        }
     }
 
     public class Behaviour : Component
@@ -466,11 +461,6 @@ namespace UnityEngine
                     behaviour.Call(value ? "OnEnable" : "OnDisable");
                 }
             }
-        }
-
-        public bool isActiveAndEnabled
-        {
-            get { return enabledValue && gameObject.activeInHierarchy; }
         }
     }
 
@@ -526,11 +516,6 @@ namespace UnityEngine
         public Coroutine StartCoroutine(IEnumerator routine)
         {
             return Host.StartCoroutine(this, routine);
-        }
-
-        public void StopAllCoroutines()
-        {
-            Host.StopCoroutines(this);
         }
 
         public void Invoke(string methodName, float time)

@@ -106,11 +106,6 @@ namespace UnityEngine
         {
             get { return collider.transform; }
         }
-
-        public Rigidbody rigidbody
-        {
-            get { return collider.attachedRigidbody; }
-        }
     }
 
     public struct RaycastHit

@@ -21,7 +21,6 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) => Console.Error.WriteLine(message ?? "Null");
-        public static void LogWarning(object message) => Console.Error.WriteLine(message ?? "Null");
         public static void LogError(object message) => Console.Error.WriteLine(message ?? "Null");
         public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
     }

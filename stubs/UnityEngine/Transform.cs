@@ -88,12 +88,6 @@ namespace UnityEngine
             set { rotation = Quaternion.Euler(value.x, value.y, value.z); }
         }
 
-        public Vector3 localEulerAngles
-        {
-            get { return localRotation.eulerAngles; }
-            set { localRotation = Quaternion.Euler(value.x, value.y, value.z); }
-        }
-
         public Vector3 forward
         {
             get { return rotation * Vector3.forward; }
@@ -161,7 +155,6 @@ namespace UnityEngine
     {
         public Vector2 anchorMin;
         public Vector2 anchorMax;
-        public Vector2 sizeDelta;
 
         public Vector2 anchoredPosition
         {
