@@ -58,6 +58,11 @@ public abstract class GameTest : IDisposable
         return UnityEngine.Object.FindObjectsOfType<T>().FirstOrDefault(c => c.name == name);
     }
 
+    protected static bool Shown(string name)
+    {
+        return GameObject.Find(name) != null;
+    }
+
     protected static string TextOf(string name)
     {
         return Find<Text>(name).text;

@@ -8,11 +8,6 @@ using Xunit;
 
 public class MenuTests : GameTest
 {
-    internal static bool Shown(string page)
-    {
-        return GameObject.Find(page) != null;
-    }
-
     internal static string Capture(bool stderr, Action action)
     {
         var old = stderr ? Console.Error : Console.Out;

@@ -11,7 +11,7 @@ public class ModeTests : GameTest
 {
     static Text Txt(string name) => GameObject.Find("Canvas").GetComponentsInChildren<Text>(true).First(t => t.name == name);
 
-    static bool Shown(string page) => GameObject.Find("Canvas").transform.Find(page).gameObject.activeSelf;
+    static bool PageShown(string page) => GameObject.Find("Canvas").transform.Find(page).gameObject.activeSelf;
 
     static Transform Clone(string name) => UnityEngine.Object.FindObjectsOfType<Transform>().Single(t => t.name == name + "(Clone)");
 
@@ -53,11 +53,11 @@ public class ModeTests : GameTest
         Assert.True(GameObject.Find("CompleteEffect") != null);
         Assert.Equal(70, StoreManager.GetCoins());
         Assert.Equal(2, PlayerPrefs.GetInt(GameEnums.challangesCompleted));
-        Assert.False(Shown("CompletePage"));
+        Assert.False(PageShown("CompletePage"));
         Do("wait 4");
-        Assert.True(Shown("CompletePage"));
+        Assert.True(PageShown("CompletePage"));
         Do("tap NextChallenge");
-        Assert.True(Shown("BikeChoice"));
+        Assert.True(PageShown("BikeChoice"));
         Do("tap Play", "wait 5");
         Assert.Equal("HighwayMain1", SceneManager.GetActiveScene().name);
         Assert.Equal("Collect 10 Cash", Txt("ChallengeTarget").text);
@@ -76,14 +76,14 @@ public class ModeTests : GameTest
         Assert.True(Txt("TimeUp").gameObject.activeSelf);
         Assert.Equal("TRY AGAIN", Txt("FailText").text);
         Do("wait 1.5");
-        Assert.True(Shown("ContinuePage"));
+        Assert.True(PageShown("ContinuePage"));
         Do("wait 8");
-        Assert.True(Shown("RetryPage"));
+        Assert.True(PageShown("RetryPage"));
         Assert.Equal("Retry", TextOf("RetryLabel"));
         Assert.Equal(1, PlayerPrefs.GetInt(GameEnums.challangesCompleted, 1));
         Do("tap Retry");
         Assert.Equal("Menu", SceneManager.GetActiveScene().name);
-        Assert.True(Shown("BikeChoice"));
+        Assert.True(PageShown("BikeChoice"));
         Do("tap Play");
         Assert.Equal(150, Clone("StopPoint").position.z);
     }
@@ -129,7 +129,7 @@ public class ModeTests : GameTest
         Assert.False(Bike().Find("Shield").gameObject.activeSelf);
         Bike().position = new Vector3(0, 0, target + 15);
         Do("wait 1.5");
-        Assert.True(Shown("ResultsPage"));
+        Assert.True(PageShown("ResultsPage"));
         Assert.Equal("YOU WON", TextOf("Result"));
         Assert.Equal("Bob WON", TextOf("MyName"));
         Assert.Equal(rival, TextOf("RivalName"));
@@ -150,7 +150,7 @@ public class ModeTests : GameTest
         var target = new[] { 1500, 2500, 4000 }[GameManager.distanceIndex];
         Bike("Runner_AI").position = new Vector3(3.6f, 0, target + 25);
         Do("wait 1.5");
-        Assert.True(Shown("ResultsPage"));
+        Assert.True(PageShown("ResultsPage"));
         Assert.Equal(UIHandler.multiplayerNames[UIHandler._randOppName] + " WON", TextOf("RivalName"));
         Assert.Equal("Bob", TextOf("MyName"));
         Assert.NotEqual("YOU WON", Txt("Result").text);
@@ -179,7 +179,7 @@ public class ModeTests : GameTest
         Assert.Equal(1, PlayerPrefs.GetInt(GameEnums.helpShowed));
         Do("tap HelpDone");
         Assert.Equal("Menu", SceneManager.GetActiveScene().name);
-        Assert.True(Shown("Modes"));
+        Assert.True(PageShown("Modes"));
     }
 
     [Fact]
@@ -212,7 +212,7 @@ public class ModeTests : GameTest
             var first = pools.Spawn(Vector3.forward * 500, Quaternion.identity, id);
             Assert.Equal(pools.poolObjects[id - 1].name + "(Clone)", first.name);
             Assert.Equal(50, first.transform.parent.childCount);
-            Assert.Single(first.transform.parent.GetComponentsInChildren<Transform>(true).Where(t => t.parent == first.transform.parent && t.gameObject.activeSelf));
+            Assert.Single(first.transform.parent.GetComponentsInChildren<Transform>(true), t => t.parent == first.transform.parent && t.gameObject.activeSelf);
             Assert.Equal(500, first.transform.position.z);
         }
         var taken = new HashSet<GameObject>();

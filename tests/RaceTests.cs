@@ -6,11 +6,6 @@ using Xunit;
 
 public class RaceTests : GameTest
 {
-    internal static bool Shown(string name)
-    {
-        return GameObject.Find(name) != null;
-    }
-
     internal static void Take(int pool)
     {
         var bike = BikeControl.Instance.transform.position;

@@ -164,7 +164,7 @@ namespace UnityEngine
                     bool engineType = type.Assembly == typeof(Object).Assembly;
                     if (!engineType && !field.IsPublic && field.GetCustomAttribute<SerializeField>() == null)
                         continue;
-                    if (field.IsNotSerialized || field.IsInitOnly)
+                    if (field.IsDefined(typeof(NonSerializedAttribute)) || field.IsInitOnly)
                         continue;
                     var value = CopyValue(field.GetValue(from), map);
                     if (value != skip)
@@ -202,7 +202,7 @@ namespace UnityEngine
                 }
                 return copy;
             }
-            if (type.Assembly == typeof(Object).Assembly || (type.IsSerializable && type.Assembly != typeof(object).Assembly))
+            if (type.Assembly == typeof(Object).Assembly || (type.IsDefined(typeof(SerializableAttribute)) && type.Assembly != typeof(object).Assembly))
             {
                 var copy = Activator.CreateInstance(type, true);
                 CopyObject(value, copy, map, false);
