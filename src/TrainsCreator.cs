@@ -190,7 +190,7 @@ public class TrainsCreator : MonoBehaviour
             }
             else
             {
-                if (GameManager._mode == GameMode.normal)
+                if (GameManager._mode == GameMode.oneWayLoop)
                 {
                     if (lastCreatedLeft != null)
                         distanceToAdd = lastCreatedLeft.position.z + gapToCreate;

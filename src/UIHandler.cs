@@ -179,12 +179,7 @@ public class UIHandler : MonoBehaviour
             upgradeButtons.SetActive(false); 
         }
             
-        // Showing page 0 resets the continue count that Fail compares against three.
-        if (index == 0)
-        {
-            totalContinues = 0;
-        }
-        else if (index == 4)
+        if (index == 4)
         {
             if (upgradeSet)
             {
@@ -369,7 +364,6 @@ public class UIHandler : MonoBehaviour
         else
         {
             StartCoroutine(ShowRetryPage(1));
-            Invoke("StartFailTimer", 1f);
 
         }
 

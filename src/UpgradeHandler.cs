@@ -139,7 +139,7 @@ public class UpgradeHandler : MonoBehaviour
 		// LoadScene completes at the end of the frame, so the kept loading page can still be
 		// enabled after the call.
 		DontDestroyOnLoad (loadingPage.gameObject);
-		if (GameManager._mode == GameMode.normal) {
+		if (GameManager._mode == GameMode.oneWayLoop) {
 			SceneManager.LoadScene ("HighwayMain1");
 			loadingPage.enabled = true;
 		

@@ -236,7 +236,7 @@ public class ComponentTests : GameTest
     [Fact]
     public void ParkedVanPlacesListedCollectablesAtItsPointsAndBoostersAtItsPowerupPointsUnlessBoosted()
     {
-        FreeRide();
+        FreeRide("TwoWayDay");
         Do("wait 2");
         var van = Object.FindObjectsOfType<StaticTrafficObject>()[0];
         var points = new[] { "Point1", "Point2" }.Select(n => van.transform.Find(n).position).ToArray();

@@ -251,7 +251,7 @@ public class TrafficRulesTests : GameTest
     [Fact]
     public void VehiclesInARowNeverShareALane()
     {
-        FreeRide();
+        FreeRide("TwoWayDay");
         Do("press accelerate");
         var seen = new List<TrainMovement>();
         var lanes = new List<float>();

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -51,6 +52,23 @@ public class RaceTests : GameTest
         Assert.NotEmpty(ahead);
         Assert.All(ahead, p => Assert.Contains(p.x, new[] { -6.5f, -2f, 2f, 6.5f }));
         Assert.Equal(500, TrackCreator.Instance.currentTrack.position.z);
+    }
+
+    static List<(float x, float heading)> Traffic()
+    {
+        return Object.FindObjectsOfType<TrainMovement>().Select(t => (t.transform.position.x, t.transform.eulerAngles.y)).ToList();
+    }
+
+    [Fact]
+    public void OneWayRoadSendsItsLeftLanesTowardTheBikeAndTwoWayRoadDrivesEveryLaneWithIt()
+    {
+        FreeRide("OneWayDay");
+        Do("wait 3");
+        Assert.Contains(Traffic(), car => car.x < 0);
+        Assert.All(Traffic(), car => Assert.Equal(car.x < 0 ? 0 : 180, car.heading));
+        Do("tap Pause", "tap Menu", "tap Start", "tap FreeRide", "tap TwoWayDay", "tap Play", "wait 7");
+        Assert.Contains(Traffic(), car => car.x < 0);
+        Assert.All(Traffic(), car => Assert.Equal(180, car.heading));
     }
 
     [Fact]
@@ -219,15 +237,20 @@ public class RaceTests : GameTest
     }
 
     [Fact]
-    public void CrashWithThreeContinuesUsedGoesStraightToTheRetryPage()
+    public void FourthCrashAfterThreeContinuesOpensTheRetryPageOnce()
     {
         FreeRide();
         Take(1);
-        UIHandler.Instance.totalContinues = 3;
+        for (int i = 0; i < 3; i++)
+        {
+            HitTraffic();
+            Do("wait 2", "tap Continue", "wait 7");
+        }
         HitTraffic();
         Do("wait 1.5");
         Assert.True(Shown("RetryPage"));
         Assert.False(Shown("ContinuePage"));
+        Do("wait 10");
         Assert.Equal(1, StoreManager.GetCoins());
         Do("tap Menu");
         Assert.Equal("Menu", SceneManager.GetActiveScene().name);
