@@ -708,7 +708,7 @@ public static class Scenes
         AddButton(results, "Menu", () => ui.GoMenu(0));
 
         var failEffect = Child(canvas, "FailEffect");
-        RaceEffect(failEffect, "FailParticles");
+        failEffect.AddComponent<ParticleSystem>();
 
         // 11 IngameLoading
         var loading = Root("IngameLoading");

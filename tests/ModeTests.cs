@@ -65,10 +65,12 @@ public class ModeTests : GameTest
     }
 
     [Fact]
-    public void ChallengeTimeRunningOutShowsTimeUpThenRetryReturnsToTheBikeChoice()
+    public void ChallengeTimeRunningOutAfterAContinueShowsTimeUpThenRetryReturnsToTheBikeChoice()
     {
         Challenge("1");
         Do("wait 4");
+        RaceTests.HitTraffic();
+        Do("wait 2", "tap Continue");
         var initTime = typeof(ChallengesUi).GetField("initTime", BindingFlags.NonPublic | BindingFlags.Instance);
         initTime.SetValue(ChallengesUi.Instance, ((DateTime)initTime.GetValue(ChallengesUi.Instance)).AddSeconds(-100));
         Host.Frame();

@@ -328,7 +328,7 @@ namespace UnityEngine
 
         public T GetComponentInChildren<T>()
         {
-            return GetComponentsInChildren<T>().FirstOrDefault();
+            return activeInHierarchy ? GetComponentsInChildren<T>().FirstOrDefault() : GetComponent<T>();
         }
 
         public T[] GetComponentsInChildren<T>()
