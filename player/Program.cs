@@ -128,6 +128,12 @@ public static class Program
                     Console.WriteLine("no control " + rest);
                     break;
                 }
+                var touchable = control.GetComponent<Image>();
+                if (touchable != null && !touchable.raycastTarget)
+                {
+                    Console.WriteLine(rest + " is not touchable");
+                    break;
+                }
                 control._OnPointerDown();
                 Host.Press();
                 Host.Frame();

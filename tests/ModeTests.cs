@@ -172,6 +172,7 @@ public class ModeTests : GameTest
         Assert.Equal("TOUCH TO ACCELERATE", TextOf("HelpText"));
         Do("press accelerate", "wait 3.1");
         Assert.Equal("TOUCH TO BRAKE", TextOf("HelpText"));
+        Assert.Contains("accelerate is not touchable", MenuTests.Capture(false, () => Do("press accelerate")));
         Assert.Equal(0, PlayerPrefs.GetInt(GameEnums.helpShowed));
         Do("press brake", "wait 3.1");
         Assert.Equal("CONGRATS!", TextOf("HelpText"));
