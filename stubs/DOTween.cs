@@ -6,7 +6,7 @@ using UnityEngine.UI;
 
 namespace DG.Tweening
 {
-    public enum Ease { Unset, Linear, InOutSine, OutQuad, InOutBounce }
+    public enum Ease { Unset, Linear, InOutSine, InOutBounce }
 
     public enum LoopType { Restart, Yoyo }
 
@@ -150,9 +150,7 @@ namespace DG.Tweening
             => To(t, () => t.localScale, v => t.localScale = v, end, duration);
 
         public static Tweener DOJump(this Transform t, Vector3 end, float jumpPower, int numJumps, float duration, bool snapping = false)
-            => To(t, () => t.position,
-                v => t.position = snapping ? new Vector3(MathF.Round(v.x), MathF.Round(v.y), MathF.Round(v.z)) : v,
-                end, duration, (a, b, k) =>
+            => To(t, () => t.position, v => t.position = v, end, duration, (a, b, k) =>
                 {
                     float f = k * numJumps % 1;
                     return a + (b - a) * k + new Vector3(0, 4 * jumpPower * f * (1 - f), 0);

@@ -48,7 +48,6 @@ namespace UnityEngine
         public void SetVector(string name, Vector4 value) => vectors[name] = value;
         public Vector4 GetVector(string name) => vectors.TryGetValue(name, out var v) ? v : new Vector4(0, 0, 0, 0);
         public void SetColor(string name, Color value) => colors[name] = value;
-        public Color GetColor(string name) => colors.TryGetValue(name, out var c) ? c : new Color(0, 0, 0, 0);
     }
 
     public class Renderer : Component
@@ -93,14 +92,11 @@ namespace UnityEngine
         public struct EmissionModule { }
 
         Color m_StartColor = Color.white;
-        [field: NonSerialized] public bool isPlaying { get; private set; }
-        [field: NonSerialized] public int particleCount { get; private set; }
         public MainModule main => new MainModule(this);
         public EmissionModule emission => new EmissionModule();
 
-        public void Play() => isPlaying = true;
-        public void Stop() => isPlaying = false;
-        public void Emit(int count) => particleCount += count;
+        public void Play() { }
+        public void Emit(int count) { }
     }
 
     public class Animator : Behaviour

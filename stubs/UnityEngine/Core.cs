@@ -295,11 +295,6 @@ namespace UnityEngine
             components.Add(component);
         }
 
-        public bool CompareTag(string value)
-        {
-            return tag == value;
-        }
-
         public T AddComponent<T>() where T : Component
         {
             if (typeof(T) == typeof(RectTransform))
@@ -404,13 +399,11 @@ namespace UnityEngine
         public override string name
         {
             get { return gameObject_.name; }
-            set { gameObject_.name = value; }
         }
 
         public string tag
         {
             get { return gameObject_.tag; }
-            set { gameObject_.tag = value; }
         }
 
         public bool CompareTag(string value)
@@ -526,11 +519,6 @@ namespace UnityEngine
         public void InvokeRepeating(string methodName, float time, float repeatRate)
         {
             Host.AddInvoke(this, methodName, time, repeatRate);
-        }
-
-        public void CancelInvoke()
-        {
-            Host.CancelInvoke(this, null);
         }
 
         public void CancelInvoke(string methodName)

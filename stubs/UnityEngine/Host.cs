@@ -213,8 +213,6 @@ namespace UnityEngine
             {
                 if (co.done || co.frame == frame || co.resumeAt > Time.time + 0.0001f)
                     continue;
-                if (co.routine.Current is Coroutine inner && !inner.done)
-                    continue;
                 Step(co);
             }
             coroutines.RemoveAll(c => c.done);
@@ -267,7 +265,7 @@ namespace UnityEngine
         }
     }
 
-    public enum KeyCode { None, Space, Escape }
+    public enum KeyCode { None, Space }
 
     public static class Input
     {
@@ -305,7 +303,7 @@ namespace UnityEngine.SceneManagement
         public string name { get; internal set; }
     }
 
-    public enum LoadSceneMode { Single, Additive }
+    public enum LoadSceneMode { Single }
 
     public static class SceneManager
     {

@@ -249,11 +249,11 @@ namespace UnityEngine
     [Serializable]
     public struct Keyframe
     {
-        public float time, value, inTangent, outTangent;
+        public float time, value;
 
-        public Keyframe(float time, float value, float inTangent = 0f, float outTangent = 0f)
+        public Keyframe(float time, float value)
         {
-            this.time = time; this.value = value; this.inTangent = inTangent; this.outTangent = outTangent;
+            this.time = time; this.value = value;
         }
     }
 
@@ -275,9 +275,8 @@ namespace UnityEngine
             {
                 Keyframe k0 = keys[i - 1], k1 = keys[i];
                 if (time > k1.time) continue;
-                float dt = k1.time - k0.time, s = (time - k0.time) / dt, s2 = s * s, s3 = s2 * s;
-                return (2f * s3 - 3f * s2 + 1f) * k0.value + (s3 - 2f * s2 + s) * dt * k0.outTangent
-                     + (-2f * s3 + 3f * s2) * k1.value + (s3 - s2) * dt * k1.inTangent;
+                float s = (time - k0.time) / (k1.time - k0.time), s2 = s * s, s3 = s2 * s;
+                return (2f * s3 - 3f * s2 + 1f) * k0.value + (-2f * s3 + 3f * s2) * k1.value;
             }
             return keys[keys.Length - 1].value;
         }

@@ -4,9 +4,9 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public enum ForceMode { Force, Acceleration, Impulse, VelocityChange }
+    public enum ForceMode { Force, Acceleration, Impulse }
 
-    public enum RigidbodyConstraints { None = 0, FreezePositionX = 2, FreezePositionY = 4, FreezePositionZ = 8, FreezeRotationX = 16, FreezeRotationY = 32, FreezeRotationZ = 64, FreezePosition = 14, FreezeRotation = 112, FreezeAll = 126 }
+    public enum RigidbodyConstraints { None = 0 }
 
     public class Collider : Behaviour
     {
@@ -45,7 +45,6 @@ namespace UnityEngine
         public Vector3 velocity;
         public Vector3 angularVelocity;
         public bool isKinematic;
-        public float mass = 1;
         public RigidbodyConstraints constraints;
 
         public void AddRelativeForce(Vector3 force, ForceMode mode = ForceMode.Force)
@@ -70,17 +69,7 @@ namespace UnityEngine
 
         Vector3 Change(Vector3 force, ForceMode mode)
         {
-            switch (mode)
-            {
-                case ForceMode.Force:
-                    return force * (Time.fixedDeltaTime / mass);
-                case ForceMode.Acceleration:
-                    return force * Time.fixedDeltaTime;
-                case ForceMode.Impulse:
-                    return force / mass;
-                default:
-                    return force;
-            }
+            return mode == ForceMode.Impulse ? force : force * Time.fixedDeltaTime;
         }
 
         internal void Move()
@@ -97,11 +86,6 @@ namespace UnityEngine
     {
         public Collider collider { get; internal set; }
 
-        public GameObject gameObject
-        {
-            get { return collider.gameObject; }
-        }
-
         public Transform transform
         {
             get { return collider.transform; }
@@ -111,8 +95,6 @@ namespace UnityEngine
     public struct RaycastHit
     {
         public Collider collider { get; internal set; }
-        public Vector3 point { get; internal set; }
-        public float distance { get; internal set; }
 
         public Transform transform
         {
@@ -202,8 +184,6 @@ namespace UnityEngine
 
         static void Send(Collider self, Collider other, bool trigger)
         {
-            if (self.destroyed || other.destroyed)
-                return;
             object argument = trigger ? (object)other : new Collision { collider = other };
             self.gameObject.SendMessage(trigger ? "OnTriggerEnter" : "OnCollisionEnter", argument);
         }
@@ -218,7 +198,7 @@ namespace UnityEngine
                 if (Enter(origin, dir, body.min, body.max, out float distance) && distance <= best)
                 {
                     best = distance;
-                    hitInfo = new RaycastHit { collider = body.collider, distance = distance, point = origin + dir * distance };
+                    hitInfo = new RaycastHit { collider = body.collider };
                 }
             }
             return hitInfo.collider != null;

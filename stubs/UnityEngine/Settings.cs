@@ -9,8 +9,8 @@ namespace UnityEngine
 {
     public static class Screen
     {
-        public static int width { get; set; } = 1280;
-        public static int height { get; set; } = 720;
+        public static int width { get; } = 1280;
+        public static int height { get; } = 720;
     }
 
     public static class Application
@@ -64,10 +64,8 @@ namespace UnityEngine
                 foreach (string line in File.ReadAllLines(FilePath))
                 {
                     string[] parts = line.Split('\t');
-                    if (parts.Length != 3) continue;
                     string key = Unescape(parts[1]), text = Unescape(parts[2]);
                     if (parts[0] == "int") values[key] = int.Parse(text, CultureInfo.InvariantCulture);
-                    else if (parts[0] == "float") values[key] = float.Parse(text, CultureInfo.InvariantCulture);
                     else values[key] = text;
                 }
                 return values;
@@ -92,10 +90,8 @@ namespace UnityEngine
         static T Get<T>(string key, T defaultValue) => Values.TryGetValue(key, out object v) && v is T t ? t : defaultValue;
 
         public static int GetInt(string key, int defaultValue = 0) => Get(key, defaultValue);
-        public static float GetFloat(string key, float defaultValue = 0f) => Get(key, defaultValue);
         public static string GetString(string key, string defaultValue = "") => Get(key, defaultValue);
         public static void SetInt(string key, int value) => Values[key] = value;
-        public static void SetFloat(string key, float value) => Values[key] = value;
         public static void SetString(string key, string value) => Values[key] = value;
         public static bool HasKey(string key) => Values.ContainsKey(key);
         public static void DeleteAll() => values = new Dictionary<string, object>();
@@ -105,8 +101,8 @@ namespace UnityEngine
             var sb = new StringBuilder();
             foreach (var pair in Values)
             {
-                string type = pair.Value is int ? "int" : pair.Value is float ? "float" : "string";
-                string text = pair.Value is float f ? f.ToString("R", CultureInfo.InvariantCulture) : Convert.ToString(pair.Value, CultureInfo.InvariantCulture);
+                string type = pair.Value is int ? "int" : "string";
+                string text = Convert.ToString(pair.Value, CultureInfo.InvariantCulture);
                 sb.Append(type).Append('\t').Append(Escape(pair.Key)).Append('\t').Append(Escape(text)).Append('\n');
             }
             File.WriteAllText(FilePath, sb.ToString());
@@ -122,9 +118,7 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
     public class HeaderAttribute : Attribute
     {
-        public readonly string header;
-
-        public HeaderAttribute(string header) { this.header = header; }
+        public HeaderAttribute(string header) { }
     }
 
     [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]

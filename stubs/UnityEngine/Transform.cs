@@ -4,8 +4,6 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public enum Space { World, Self }
-
     public class Transform : Component
     {
         internal readonly List<Transform> children = new List<Transform>();
@@ -17,7 +15,6 @@ namespace UnityEngine
         public Transform parent
         {
             get { return parentValue; }
-            set { SetParent(value); }
         }
 
         public Transform root
@@ -66,14 +63,9 @@ namespace UnityEngine
                 {
                     var scale = parentValue.lossyScale;
                     var local = Quaternion.Inverse(parentValue.rotation) * (value - parentValue.position);
-                    localPosition = new Vector3(Divide(local.x, scale.x), Divide(local.y, scale.y), Divide(local.z, scale.z));
+                    localPosition = new Vector3(local.x / scale.x, local.y / scale.y, local.z / scale.z);
                 }
             }
-        }
-
-        static float Divide(float value, float by)
-        {
-            return by == 0 ? 0 : value / by;
         }
 
         public Quaternion rotation
@@ -98,18 +90,9 @@ namespace UnityEngine
             get { return rotation * Vector3.right; }
         }
 
-        public Vector3 up
+        public void Rotate(Vector3 eulers)
         {
-            get { return rotation * Vector3.up; }
-        }
-
-        public void Rotate(Vector3 eulers, Space relativeTo = Space.Self)
-        {
-            var turn = Quaternion.Euler(eulers.x, eulers.y, eulers.z);
-            if (relativeTo == Space.Self)
-                localRotation = localRotation * turn;
-            else
-                rotation = turn * rotation;
+            localRotation = localRotation * Quaternion.Euler(eulers.x, eulers.y, eulers.z);
         }
 
         public void SetParent(Transform newParent)
@@ -132,7 +115,7 @@ namespace UnityEngine
                 position = worldPosition;
                 rotation = worldRotation;
                 var scale = newParent == null ? Vector3.one : newParent.lossyScale;
-                localScale = new Vector3(Divide(worldScale.x, scale.x), Divide(worldScale.y, scale.y), Divide(worldScale.z, scale.z));
+                localScale = new Vector3(worldScale.x / scale.x, worldScale.y / scale.y, worldScale.z / scale.z);
             }
             gameObject.UpdateActive();
         }
