@@ -330,7 +330,7 @@ public static class Scenes
             button.GetComponent<Image>().sprite = pics[i];
             picButtons[i] = tr;
         }
-        var tick = AddText(picButtons[Mathf.Clamp(PlayerPrefs.GetInt(GameEnums.ProfilePic, 0), 0, 9)].gameObject, "Tick", "selected");
+        var tick = AddText(picButtons[0].gameObject, "Tick", "selected");
         AddButton(profile, "Back", () => ui.ShowPage(1));
 
         var match = pages[7];
