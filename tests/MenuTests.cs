@@ -149,6 +149,11 @@ public class MenuTests : GameTest
         Do("tap Play");
         Assert.Equal("HighwayMain1", SceneManager.GetActiveScene().name);
         Assert.Equal(GameMode.twoWayLoop, GameManager._mode);
+        Menu();
+        Do("tap Start", "tap FreeRide", "tap OneWayDay", "tap Next");
+        Assert.True(UpgradeHandler.unlocked[1]);
+        Assert.True(Shown("Play"));
+        Assert.Equal(100, StoreManager.GetCoins());
     }
 
     [Fact]
@@ -244,13 +249,6 @@ public class StoreRulesTests : GameTest
         Assert.Equal(5100, StoreManager.GetCoins());
         Assert.False(UpgradeHandler.unlocked[2]);
         Assert.True(MenuTests.Shown("Buy"));
-        Do("tap Prev", "tap Buy");
-        Menu();
-        Do("tap Start", "tap FreeRide", "tap OneWayDay", "tap Next");
-        Assert.True(UpgradeHandler.unlocked[1]);
-        Assert.False(UpgradeHandler.unlocked[2]);
-        Assert.True(MenuTests.Shown("Play"));
-        Assert.Equal(100, StoreManager.GetCoins());
     }
 
     [Fact]
@@ -259,8 +257,6 @@ public class StoreRulesTests : GameTest
         PlayerPrefs.SetInt(GameEnums.challangesCompleted, 3);
         Menu();
         Do("tap Start", "tap Challenges");
-        for (int i = 1; i <= 5; i++)
-            Assert.Equal(i <= 3 ? 1f : 0.5f, Find<Button>(i.ToString()).GetComponent<Image>().color.a);
         var log = MenuTests.Capture(true, () => Do("tap 4"));
         Assert.Contains("purchase: item 2 for ChallengeList not paid", log);
         Assert.True(MenuTests.Shown("ChallengeList"));

@@ -44,7 +44,7 @@ public class ModeTests : GameTest
         Do("wait 4");
         Assert.Equal("Reach 2 check points ", Txt("ChallengeTarget").text);
         Assert.Equal(new[] { 0f, 300f }, GameObject.Find("Markers").GetComponentsInChildren<RectTransform>().Skip(1).Select(m => m.localPosition.x));
-        Assert.InRange(TimerSeconds(), 60, 70);
+        Assert.InRange(TimerSeconds(), 61, 70);
         Do("press accelerate", "wait 5");
         Assert.InRange(Bike().position.z, 150, 300);
         Assert.InRange(TimerSeconds(), 120, 130);
@@ -56,6 +56,7 @@ public class ModeTests : GameTest
         Assert.False(PageShown("CompletePage"));
         Do("wait 4");
         Assert.True(PageShown("CompletePage"));
+        Assert.Equal("Cash : 70", TextOf("Cash"));
         Do("tap NextChallenge");
         Assert.True(PageShown("BikeChoice"));
         Do("tap Play", "wait 5");
@@ -138,6 +139,7 @@ public class ModeTests : GameTest
         Assert.Equal(1, PlayerPrefs.GetInt(GameEnums.MultiplayWins));
         Assert.Equal("Total Wins: 1", TextOf("MyWins"));
         Assert.Equal("Coins : 500", TextOf("MyCash"));
+        Assert.Equal("Coins : 0", TextOf("RivalCash"));
         Assert.Equal(500, StoreManager.GetCoins());
         var pics = (Sprite[])typeof(UIHandler).GetField("allPics", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(UIHandler.Instance);
         Assert.Same(pics[0], Find<Image>("MyPic").sprite);

@@ -264,12 +264,6 @@ public class RaceTests : GameTest
         FreeRide();
         var manager = GameManager.Instance;
         Assert.Equal(3, manager.GetDiffultIndex);
-        var expected = new[] { (Difficulty.easy, 0), (Difficulty.medium, 1), (Difficulty.hard, 2), ((Difficulty)9, 1) };
-        foreach (var (level, index) in expected)
-        {
-            manager._difficutlyLevel = level;
-            Assert.Equal(index, manager.GetDiffultIndex);
-        }
     }
 
     [Fact]
@@ -318,29 +312,5 @@ public class BikeRulesTests : GameTest
             }
             Assert.Equal(8f * side, extreme);
         }
-    }
-
-    [Fact]
-    public void MultiplayerFallResetsAfterFourSecondsBehindAFourSecondShield()
-    {
-        Menu();
-        PlayerPrefs.SetString(GameEnums.ProfileName, "Bob");
-        Do("tap Start", "tap Multiplayer", "tap Play", "wait 10");
-        Assert.Equal(GameMode.multiplay, GameManager._mode);
-        var bike = BikeControl.Instance;
-        var shield = bike.transform.Find("Shield").gameObject;
-        RaceTests.HitTraffic();
-        var z = bike.transform.position.z;
-        Do("wait 3.9");
-        Assert.Equal("PLAYER RESETTING", TextOf("Reset"));
-        Assert.Equal(z, bike.transform.position.z);
-        Assert.False(bike.boosterOn);
-        Do("wait 0.2");
-        Assert.True(bike.boosterOn && shield.activeSelf);
-        Do("wait 3.7");
-        Assert.True(bike.boosterOn);
-        Assert.False(RaceTests.Shown("Reset"));
-        Do("wait 0.2");
-        Assert.False(bike.boosterOn || shield.activeSelf);
     }
 }

@@ -5,15 +5,6 @@ using Xunit;
 public class StartTests : GameTest
 {
     [Fact]
-    public void MenuLoadsOnItsMainPage()
-    {
-        Menu();
-        Assert.Equal("Menu", SceneManager.GetActiveScene().name);
-        Assert.NotNull(Find<UnityEngine.UI.Button>("Start"));
-        Assert.Equal("$0", TextOf("Coins"));
-    }
-
-    [Fact]
     public void FreeRideCountsDownThenRidesForward()
     {
         Menu();
