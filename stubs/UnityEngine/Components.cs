@@ -32,7 +32,6 @@ namespace UnityEngine
     public class Material : Object
     {
         readonly Dictionary<string, Vector4> vectors = new Dictionary<string, Vector4>();
-        readonly Dictionary<string, Color> colors = new Dictionary<string, Color>();
         public Vector2 mainTextureOffset;
 
         public Material() { }
@@ -42,12 +41,11 @@ namespace UnityEngine
             name = source.name;
             mainTextureOffset = source.mainTextureOffset;
             vectors = new Dictionary<string, Vector4>(source.vectors);
-            colors = new Dictionary<string, Color>(source.colors);
         }
 
         public void SetVector(string name, Vector4 value) => vectors[name] = value;
         public Vector4 GetVector(string name) => vectors.TryGetValue(name, out var v) ? v : new Vector4(0, 0, 0, 0);
-        public void SetColor(string name, Color value) => colors[name] = value;
+        public void SetColor(string name, Color value) { }
     }
 
     public class Renderer : Component
@@ -101,10 +99,9 @@ namespace UnityEngine
 
     public class Animator : Behaviour
     {
-        readonly Dictionary<string, int> integers = new Dictionary<string, int>();
         public float speed = 1;
 
-        public void SetInteger(string name, int value) => integers[name] = value;
+        public void SetInteger(string name, int value) { }
     }
 
     public class AudioClip : Object { }
