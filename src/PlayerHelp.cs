@@ -65,6 +65,9 @@ public class PlayerHelp : MonoBehaviour {
 	}
 
 	void HideHelpTxt () {
+		if (GameManager._mode != GameMode.help) {
+			return;
+		}
 		helpTxtBg.SetActive (false);
 		helpText.text = " ";
 		foreach (var _obj in helpAnimations) {
@@ -121,8 +124,8 @@ public class PlayerHelp : MonoBehaviour {
 		yield return new WaitForSeconds (1f);
 		helpTxtBg.SetActive (true);
 		helpText.text = "Good luck!";
-		// Switching the mode here makes checkPlayerTurn and checkJumpAndSlide do nothing from now
-		// on.
+		// Switching the mode here makes HideHelpTxt, checkPlayerTurn and checkJumpAndSlide do
+		// nothing from now on.
 		GameManager._mode = GameMode.oneWayLoop;
 		HideHelpTxt ();
 		if (lastHitted) {

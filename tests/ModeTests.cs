@@ -178,9 +178,12 @@ public class ModeTests : GameTest
         Assert.Equal(0, PlayerPrefs.GetInt(GameEnums.helpShowed));
         Do("press brake", "wait 3.1");
         Assert.Equal("CONGRATS!", TextOf("HelpText"));
+        Do("wait 4");
+        Assert.Equal("Good luck!", TextOf("HelpText"));
         Assert.Null(Find<Button>("HelpDone"));
-        Do("wait 6");
+        Do("wait 5");
         Assert.NotNull(Find<Button>("HelpDone"));
+        Assert.Equal("", TextOf("HelpText"));
         Assert.Equal(1, PlayerPrefs.GetInt(GameEnums.helpShowed));
         Do("tap HelpDone");
         Assert.Equal("Menu", SceneManager.GetActiveScene().name);
