@@ -310,9 +310,7 @@ public class ChallengesHandler : MonoBehaviour {
         Debug.Log("Time adding " + _challanges[currentChallenge]._targets.targetDurations[currentTarget]);
         ChallengesUi.Instance.AddTime(_challanges[currentChallenge]._targets.targetDurations[currentTarget]);
         currentTarget++;
-        // Shows the duration of the index after the increment, so targetDurations needs one more
-        // entry than checkpoints passed.
-        UIHandler.Instance.ShowTimeAdded(_challanges[currentChallenge]._targets.targetDurations[currentTarget]);
+        UIHandler.Instance.ShowTimeAdded(_challanges[currentChallenge]._targets.targetDurations[currentTarget - 1]);
     }
     public bool IsTimerLevel()
     {

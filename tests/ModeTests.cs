@@ -41,6 +41,7 @@ public class ModeTests : GameTest
         Challenge("1");
         Assert.Equal(150, Clone("StopPoint").position.z);
         Assert.Equal(300, Clone("Finish").position.z);
+        ChallengesHandler.Instance._challanges[0]._targets.targetDurations = new[] { 60, 60 };
         Do("wait 4");
         Assert.Equal("Reach 2 check points ", Txt("ChallengeTarget").text);
         Assert.Equal(new[] { 0f, 300f }, GameObject.Find("Markers").GetComponentsInChildren<RectTransform>().Skip(1).Select(m => m.localPosition.x));
