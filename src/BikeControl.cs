@@ -626,7 +626,7 @@ public class BikeControl : MonoBehaviour
         if (cols.GetComponent<Collider>().CompareTag("StationTriggerExit"))
         {
            
-            SmoothFollow.Instance.EnableStationView();
+            SmoothFollow.Instance.EnableOriginalView();
             if (IsAI == false)
             {
                 turningAllowed = true;

@@ -152,6 +152,31 @@ public class RaceTests : GameTest
         Assert.Equal(4, UIHandler.StartPageIndex);
     }
 
+    static void Station(string tag, bool trigger, float z)
+    {
+        var box = new GameObject(tag).AddComponent<BoxCollider>();
+        box.gameObject.tag = tag;
+        box.isTrigger = trigger;
+        box.size = new Vector3(16, 4, 1);
+        box.transform.position = new Vector3(0, 0, z);
+    }
+
+    [Fact]
+    public void StationLocksSteeringInItsViewAndItsExitRestoresTheRideView()
+    {
+        FreeRide();
+        var bike = BikeControl.Instance;
+        var z = bike.transform.position.z;
+        Station("StationTrigger", false, z + 5);
+        Station("StationTriggerExit", true, z + 15);
+        Do("wait 0.5");
+        Assert.Equal(2.7f, SmoothFollow.Instance.damp.y);
+        Assert.False(bike.turningAllowed);
+        Do("wait 1");
+        Assert.Equal(1.62f, SmoothFollow.Instance.damp.y);
+        Assert.True(bike.turningAllowed);
+    }
+
     [Fact]
     public void PausePageHoldsTheRaceAndSetsQualityFogSoundAndView()
     {
