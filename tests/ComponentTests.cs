@@ -302,6 +302,17 @@ public class ComponentTests : GameTest
     }
 
     [Fact]
+    public void JumpEndedEventRestoresTheStartSpeedWhenTheAnimatorLeavesTheJumpState()
+    {
+        FreeRide();
+        var bike = GameManager.Instance._bikeControl;
+        bike._speed = 30;
+        StateMachineBehaviour jump = new JumpEndedEvent();
+        jump.OnStateExit(bike._playerAnimator, new AnimatorStateInfo(), 0);
+        Assert.Equal(15, bike._speed);
+    }
+
+    [Fact]
     public void TrainTestDrivesItsWheelsAndPutsEachVisualAtItsWheelPose()
     {
         var train = Add<TrainTest>();

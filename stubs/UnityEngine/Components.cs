@@ -140,5 +140,10 @@ namespace UnityEngine
         }
     }
 
-    public abstract class StateMachineBehaviour : Object { }
+    public struct AnimatorStateInfo { }
+
+    public abstract class StateMachineBehaviour : Object
+    {
+        public virtual void OnStateExit(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
+    }
 }
