@@ -706,6 +706,7 @@ public class BikeControl : MonoBehaviour
         // Boost runs at 20% above the bike's top speed for 7 s. The rider flashes from 4 s on as a
         // warning.
         _speed = maxSpeed*1.2f;
+        CancelInvoke("StopBooster");
         Invoke("StopBooster", 7f);
         StartCoroutine(safemodeBike());
         Debug.Log("booster activated");
@@ -801,6 +802,7 @@ public class BikeControl : MonoBehaviour
     {
         magnetOn = true;
         Debug.LogError("MagnetEnabled");
+        CancelInvoke("DisableMagnet");
         Invoke("DisableMagnet", 10f);
         UIHandler.Instance.magnetProgress.fillAmount = 1;
         if (!IsAI)
@@ -815,6 +817,7 @@ public class BikeControl : MonoBehaviour
     void Enable2X()
     {
         X2on = true;
+        CancelInvoke("Disable2X");
         Invoke("Disable2X", 10f);
         UIHandler.Instance.x2Progress.fillAmount = 1;
         if (!IsAI)
