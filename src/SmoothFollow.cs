@@ -133,6 +133,7 @@ public class SmoothFollow : MonoBehaviour
         _rotationSpeed = 5f;
         _playerControl.ShowHand();
         _playerControl.maxRotationAngle = 10f;
+        viewIndex = 0;
     }
 
     private void View2()
@@ -167,8 +168,8 @@ public class SmoothFollow : MonoBehaviour
     }
 
     /// <summary>
-    /// Lowers the camera for one second, then returns to the original view. This also resets
-    /// viewIndex's view even if the back view was active.
+    /// Lowers the camera for one second, then returns to the original view, even if the back view
+    /// was active.
     /// </summary>
     public void EnableSlideView()
     {
