@@ -904,7 +904,7 @@ public class UIHandler : MonoBehaviour
 
         if (_text.text == string.Empty)
         {
-            AdManager.instance.ShowToast("Please Enter your name");
+            if (AdManager.instance) AdManager.instance.ShowToast("Please Enter your name");
         }
         else
         {
