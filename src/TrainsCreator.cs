@@ -30,6 +30,7 @@ public class TrainsCreator : MonoBehaviour
     private bool coinsAdded;
     private float _delay;
     private int trafficCreated;
+    private int gapBonusAt = -1;
     [HideInInspector]public int trafficCreatedBeforeBooster;
     private Transform lastCreatedRight;
     private Transform lastCreatedLeft;
@@ -128,11 +129,10 @@ public class TrainsCreator : MonoBehaviour
             // The gap shrinks by 0.12 per batch and is kept within 25 to 50; each time
             // trafficCreated is a multiple of 70 it gets 10 back, e.g. from 25 to 35.
             gapToCreate -= 0.12f;
-            // trafficCreated does not change between batches, so this bonus can be added again on
-            // later batches until more vehicles spawn.
-            if (trafficCreated % 70 == 0)
+            if (trafficCreated % 70 == 0 && trafficCreated != gapBonusAt)
             {
                 gapToCreate += 10;
+                gapBonusAt = trafficCreated;
             }
 
             gapToCreate = Mathf.Clamp(gapToCreate, 25, 50);
