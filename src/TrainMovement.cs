@@ -39,7 +39,7 @@ public class TrainMovement : MonoBehaviour
         {
         }
         
-        _lightMaterial = leftIndicator.GetComponent<MeshRenderer>().material;
+        _lightMaterial = leftIndicator.GetComponent<MeshRenderer>().sharedMaterial;
         
         if (GameManager._worldMode == WorldMode.night)
         {

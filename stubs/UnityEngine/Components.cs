@@ -74,6 +74,8 @@ namespace UnityEngine
             get => materials.Length > 0 ? materials[0] : null;
             set => materials = new[] { value };
         }
+
+        public Material sharedMaterial => m_Materials.Length > 0 ? m_Materials[0] : null;
     }
 
     public class MeshRenderer : Renderer { }
