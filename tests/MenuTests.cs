@@ -31,7 +31,7 @@ public class MenuTests : GameTest
         Menu(false);
         Assert.Equal("$120", TextOf("Coins"));
         StoreManager.AddCoins(30, false);
-        Assert.Equal("150", TextOf("Coins").TrimStart('$'));
+        Assert.Equal("$150", TextOf("Coins"));
         Do("tap Start");
         Assert.Equal("HighwayMain1", SceneManager.GetActiveScene().name);
         Assert.Equal(GameMode.help, GameManager._mode);

@@ -19,7 +19,7 @@ namespace PelnoRen
 		{
 			// Skips the update if the Text has been destroyed.
 			if (txt) {
-				txt.text = string.Empty + StoreManager.GetCoins ();
+				txt.text = "$" + StoreManager.GetCoins ();
 			}
 		}
         void OnDisable()
