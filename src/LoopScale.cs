@@ -40,7 +40,7 @@ public class LoopScale : MonoBehaviour
         transform.localScale = orgScale;
         // Target is Vector3.one + scale, not orgScale + scale, so an offset of (0.2,0.2,1) yoyos
         // toward (1.2,1.2,2).
-        transform.DOScale(Vector3.one + scale, 1).SetDelay(delay).SetLoops(-1, LoopType.Yoyo).SetEase(_ease);
+        transform.DOScale(Vector3.one + scale, time).SetDelay(delay).SetLoops(-1, LoopType.Yoyo).SetEase(_ease);
         transform.DOPlay();
     }
 }
