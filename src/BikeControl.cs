@@ -149,8 +149,7 @@ public class BikeControl : MonoBehaviour
         }
         else
         {
-            int ff=Random.Range(0, 8);
-            bodySet[ff].SetActive(true);
+            bodySet[Random.Range(0, 8)].SetActive(true);
         }
         // Hand, body and animator always come from the player's selected bike, even on an AI rider
         // that activated a random body above.

@@ -32,8 +32,6 @@ public class CamFollowSimple : MonoBehaviour
 
     public void SetOffsetZ(float val)
     {
-        Vector3 dd = offset;
-        dd.z = val;
-        offset = dd;
+        offset.z = val;
     }
 }

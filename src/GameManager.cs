@@ -136,7 +136,7 @@ public class GameManager : MonoBehaviour {
 			// Picks one of the three finish distances (1500, 2500 or 4000) for the head-to-head
 			// race; Update reads the same index for the win check and the progress map.
 			distanceIndex = Random.Range (0, targetDistances.Length);
-			GameObject _go = (GameObject)Instantiate (ChallengesHandler.Instance.finishPoint);
+			GameObject _go = Instantiate (ChallengesHandler.Instance.finishPoint);
 			// The finish marker sits at the chosen distance on the z axis, 0.8 units up.
 			_go.transform.localPosition = Vector3.forward * targetDistances [distanceIndex];
 			_go.transform.position += Vector3.up*0.8f;

@@ -19,7 +19,7 @@ public class PlayerBooster : MonoBehaviour {
 		if (cols.CompareTag ("Danger")) {
 			// The blast is placed at the parent with TrainMovement, so every "Danger" collider
 			// needs one; the effect copy is removed after 2 seconds.
-			GameObject _blastEffect = (GameObject)Instantiate ( GameManager.Instance.blastEffect.gameObject, cols.transform.GetComponentInParent<TrainMovement>().transform.position, Quaternion.identity);
+			GameObject _blastEffect = Instantiate ( GameManager.Instance.blastEffect.gameObject, cols.transform.GetComponentInParent<TrainMovement>().transform.position, Quaternion.identity);
 			Destroy (_blastEffect, 2);
 
 			if (cols.transform.GetComponentInParent<SnakeControler>()) {

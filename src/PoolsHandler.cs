@@ -76,37 +76,37 @@ public class PoolsHandler : MonoBehaviour
         // so the list count is the number ready to reuse.
         for (int a = 0; a < totalNeed; a ++ )
         {
-            GameObject ob = Instantiate(poolObjects[0],pool1.transform) as GameObject;
+            GameObject ob = Instantiate(poolObjects[0],pool1.transform);
             poolList1.Add(ob);
             ob.SetActive(false);
         }
         for (int a = 0; a < totalNeed; a++)
         {
-            GameObject ob = Instantiate(poolObjects[1], pool2.transform) as GameObject;
+            GameObject ob = Instantiate(poolObjects[1], pool2.transform);
             poolList2.Add(ob);
             ob.SetActive(false);
         }
         for (int a = 0; a < totalNeed; a++)
         {
-            GameObject ob = Instantiate(poolObjects[2], pool3.transform) as GameObject;
+            GameObject ob = Instantiate(poolObjects[2], pool3.transform);
             poolList3.Add(ob);
             ob.SetActive(false);
         }
         for (int a = 0; a < totalNeed; a++)
         {
-            GameObject ob = Instantiate(poolObjects[3], pool4.transform) as GameObject;
+            GameObject ob = Instantiate(poolObjects[3], pool4.transform);
             poolList4.Add(ob);
             ob.SetActive(false);
         }
         for (int a = 0; a < totalNeed; a++)
         {
-            GameObject ob = Instantiate(poolObjects[4], pool5.transform) as GameObject;
+            GameObject ob = Instantiate(poolObjects[4], pool5.transform);
             poolList5.Add(ob);
             ob.SetActive(false);
         }
         for (int a = 0; a < totalNeed; a++)
         {
-            GameObject ob = Instantiate(poolObjects[5], pool6.transform) as GameObject;
+            GameObject ob = Instantiate(poolObjects[5], pool6.transform);
             poolList6.Add(ob);
             ob.SetActive(false);
         }
@@ -130,7 +130,7 @@ public class PoolsHandler : MonoBehaviour
                 }
                 else
                 {
-                    g = GameObject.Instantiate(poolObjects[0], pool1.transform) as GameObject;
+                    g = GameObject.Instantiate(poolObjects[0], pool1.transform);
                     // Added and then removed again below, so a grown instance leaves the free list
                     // just like a reused one.
                     poolList1.Add(g);
@@ -148,7 +148,7 @@ public class PoolsHandler : MonoBehaviour
                 }
                 else
                 {
-                    g = GameObject.Instantiate(poolObjects[1], pool2.transform) as GameObject;
+                    g = GameObject.Instantiate(poolObjects[1], pool2.transform);
                     poolList2.Add(g);
                 }
                 g.transform.position = pos;
@@ -163,7 +163,7 @@ public class PoolsHandler : MonoBehaviour
                 }
                 else
                 {
-                    g = GameObject.Instantiate(poolObjects[2], pool3.transform) as GameObject;
+                    g = GameObject.Instantiate(poolObjects[2], pool3.transform);
                     poolList3.Add(g);
                 }
                 g.transform.position = pos;
@@ -178,7 +178,7 @@ public class PoolsHandler : MonoBehaviour
                 }
                 else
                 {
-                    g = GameObject.Instantiate(poolObjects[3], pool4.transform) as GameObject;
+                    g = GameObject.Instantiate(poolObjects[3], pool4.transform);
                     poolList4.Add(g);
                 }
                 g.transform.position = pos;
@@ -193,7 +193,7 @@ public class PoolsHandler : MonoBehaviour
                 }
                 else
                 {
-                    g = GameObject.Instantiate(poolObjects[4], pool5.transform) as GameObject;
+                    g = GameObject.Instantiate(poolObjects[4], pool5.transform);
                     poolList5.Add(g);
                 }
                 g.transform.position = pos;
@@ -208,7 +208,7 @@ public class PoolsHandler : MonoBehaviour
                 }
                 else
                 {
-                    g = GameObject.Instantiate(poolObjects[5], pool6.transform) as GameObject;
+                    g = GameObject.Instantiate(poolObjects[5], pool6.transform);
                     poolList6.Add(g);
                 }
                 g.transform.position = pos;

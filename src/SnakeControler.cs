@@ -32,7 +32,7 @@ public class SnakeControler : MonoBehaviour
                 j = snakeShell.Length-1;
             }
 
-            GameObject temp = (GameObject)Instantiate(snakeShell[j], transform.position, Quaternion.identity);
+            GameObject temp = Instantiate(snakeShell[j], transform.position, Quaternion.identity);
             if (i == 0)
             {
                 temp.GetComponent<SnakeShell>().parent = transform;

@@ -29,7 +29,7 @@ public class StaticTrafficObject : MonoBehaviour
         // A collectable appears only while the current challenge still has collectables listed.
         if (ChallengesHandler.Instance.currentCollectables.Count > 0)
         {
-            GameObject g = Instantiate(TrainsCreator.Instance.GetCollectable(), points[Random.Range(0, points.Length)].position, Quaternion.identity) as GameObject;
+            Instantiate(TrainsCreator.Instance.GetCollectable(), points[Random.Range(0, points.Length)].position, Quaternion.identity);
         }
     }
     public void AddBooster()
@@ -39,7 +39,7 @@ public class StaticTrafficObject : MonoBehaviour
         {
             return;
         }
-        GameObject g = Instantiate(TrainsCreator.Instance.GetBooster(), powerupPoints[Random.Range(0, powerupPoints.Length)].position, Quaternion.identity) as GameObject;
+        Instantiate(TrainsCreator.Instance.GetBooster(), powerupPoints[Random.Range(0, powerupPoints.Length)].position, Quaternion.identity);
     }
 
 }

@@ -207,7 +207,7 @@ public class TrackCreator : MonoBehaviour
                 changeCurve = true;
                 int _ind = Random.Range(0,curvesList.Length);
                 randomCurve = Mathf.RoundToInt(curvesList[_ind].x * 1.5f);
-                GameManager.Instance.targetVector = new Vector4((float)(randomCurve), curvesList[_ind].y, 0, 0);
+                GameManager.Instance.targetVector = new Vector4(randomCurve, curvesList[_ind].y, 0, 0);
             }
 
             if (currentSet == subwaySet || currentSet == bridgeSet)

@@ -853,7 +853,7 @@ public class UIHandler : MonoBehaviour
         {
             SowIgTargStatusUI(true);
         }
-        challengeMap.SetActive(ChallengesHandler.Instance._challanges[ChallengesHandler.currentChallenge].taregetDistance > 0 ? true : false);
+        challengeMap.SetActive(ChallengesHandler.Instance._challanges[ChallengesHandler.currentChallenge].taregetDistance > 0);
     }
 
     /// <summary>
