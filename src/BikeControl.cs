@@ -59,7 +59,7 @@ public class BikeControl : MonoBehaviour
     /// Current lean amount. Positive leans left and negative leans right. It is scaled into
     /// targRotation and eases back to zero when no turn is held.
     /// </summary>
-    float val;
+    float lean;
 
     [SerializeField]
     private bool KeyboardEnabled = true;
@@ -263,20 +263,20 @@ public class BikeControl : MonoBehaviour
             {
                 // Moves the lean one step toward zero per physics tick and clamps it so it cannot
                 // overshoot. For example, 5 becomes 4, then 3, and so on.
-                if (val > 0)
+                if (lean > 0)
                 {
-                    val -= 1;
-                    val = Mathf.Clamp(val, 0, 90);
+                    lean -= 1;
+                    lean = Mathf.Clamp(lean, 0, 90);
                 }
                 else
                 {
-                    val += 1;
-                    val = Mathf.Clamp(val, -90, 0);
+                    lean += 1;
+                    lean = Mathf.Clamp(lean, -90, 0);
                 }
 
-                // The lean is applied as Euler angles scaled by val. With val 10, that gives
+                // The lean is applied as Euler angles scaled by lean. With lean 10, that gives
                 // roughly (x*10, -5, 10) degrees.
-                targRotation = Quaternion.Euler((new Vector3(transform.rotation.x, -bikeDrift, 1)) * val);
+                targRotation = Quaternion.Euler((new Vector3(transform.rotation.x, -bikeDrift, 1)) * lean);
             }
 
 
@@ -290,18 +290,18 @@ public class BikeControl : MonoBehaviour
                 _playerAnimator.SetInteger("Turn", 0);
                 if (!isTurning)
                 {
-                    if (val > 0)
+                    if (lean > 0)
                     {
-                        val -= 1;
-                        val = Mathf.Clamp(val, 0, 90);
+                        lean -= 1;
+                        lean = Mathf.Clamp(lean, 0, 90);
                     }
                     else
                     {
-                        val += 1;
-                        val = Mathf.Clamp(val, -90, 0);
+                        lean += 1;
+                        lean = Mathf.Clamp(lean, -90, 0);
                     }
 
-                    targRotation = Quaternion.Euler((new Vector3(transform.rotation.x, -bikeDrift, 1)) * val);
+                    targRotation = Quaternion.Euler((new Vector3(transform.rotation.x, -bikeDrift, 1)) * lean);
                 }
 
             }
@@ -370,11 +370,11 @@ public class BikeControl : MonoBehaviour
         // Every call moves the bike 0.2 left and adds lean up to maxRotationAngle. Holding the
         // turn over several ticks builds it up.
         transform.position -= Vector3.right * 0.2f;
-        val += _turn;
-        val = Mathf.Clamp(val, 0, maxRotationAngle);
+        lean += _turn;
+        lean = Mathf.Clamp(lean, 0, maxRotationAngle);
 
 
-        targRotation = Quaternion.Euler((new Vector3(0, -bikeDrift, 1)) * val);
+        targRotation = Quaternion.Euler((new Vector3(0, -bikeDrift, 1)) * lean);
 
         isTurning = true;
     }
@@ -382,11 +382,11 @@ public class BikeControl : MonoBehaviour
     public void LeftTurnAI(float _turn = 2f)
     {
         transform.position -= Vector3.right * 0.1f;
-        val += _turn;
-        val = Mathf.Clamp(val, 0, 30f);
+        lean += _turn;
+        lean = Mathf.Clamp(lean, 0, 30f);
 
 
-        targRotation = Quaternion.Euler((new Vector3(0, -bikeDrift, 1)) * val);
+        targRotation = Quaternion.Euler((new Vector3(0, -bikeDrift, 1)) * lean);
         isTurning = true;
     }
 
@@ -394,18 +394,18 @@ public class BikeControl : MonoBehaviour
     {
         if (!isTurning)
         {
-            if (val > 0)
+            if (lean > 0)
             {
-                val -= 4;
-                val = Mathf.Clamp(val, 0, 90);
+                lean -= 4;
+                lean = Mathf.Clamp(lean, 0, 90);
             }
             else
             {
-                val += 4;
-                val = Mathf.Clamp(val, -90, 0);
+                lean += 4;
+                lean = Mathf.Clamp(lean, -90, 0);
             }
 
-            targRotation = Quaternion.Euler((new Vector3(transform.rotation.x, -bikeDrift, 1)) * val);
+            targRotation = Quaternion.Euler((new Vector3(transform.rotation.x, -bikeDrift, 1)) * lean);
         }
 
     }
@@ -431,20 +431,20 @@ public class BikeControl : MonoBehaviour
         // A positive turn moves the bike left by a tenth of the value and leans it left. Its range
         // is symmetric, unlike LeftTurn and RightTurn, which each allow one side only.
         transform.position += Vector3.right * ((-_turn) * 0.1f);
-        val += _turn;
-        val = Mathf.Clamp(val, -maxRotationAngle, maxRotationAngle);
+        lean += _turn;
+        lean = Mathf.Clamp(lean, -maxRotationAngle, maxRotationAngle);
 
-        targRotation = Quaternion.Euler((new Vector3(0, -bikeDrift, 1)) * val);
+        targRotation = Quaternion.Euler((new Vector3(0, -bikeDrift, 1)) * lean);
 
         isTurning = true;
     }
     public void RightTurn(float _turn = 2f)
     {
         transform.position += Vector3.right * 0.2f;
-        val -= _turn;
-        val = Mathf.Clamp(val, -maxRotationAngle, 0);
+        lean -= _turn;
+        lean = Mathf.Clamp(lean, -maxRotationAngle, 0);
 
-        targRotation = Quaternion.Euler((new Vector3(0, -bikeDrift, 1)) * val);
+        targRotation = Quaternion.Euler((new Vector3(0, -bikeDrift, 1)) * lean);
 
         isTurning = true;
     }
@@ -452,9 +452,9 @@ public class BikeControl : MonoBehaviour
     public void RightTurnAI()
     {
         transform.position += Vector3.right * 0.1f;
-        val -= 4;
-        val = Mathf.Clamp(val, -30f, 0);
-        targRotation = Quaternion.Euler((new Vector3(0, -bikeDrift, 1)) * val);
+        lean -= 4;
+        lean = Mathf.Clamp(lean, -30f, 0);
+        targRotation = Quaternion.Euler((new Vector3(0, -bikeDrift, 1)) * lean);
 
         isTurning = true;
     }

@@ -28,18 +28,18 @@ public class EventTriggerButton : MonoBehaviour
 
         // In help mode the first accelerate press and first brake press each advance the tutorial
         // once.
-        if(isAccelerate && GameManager._mode == GameMode.help && !finised1)
+        if(isAccelerate && GameManager._mode == GameMode.help && !accelerateHelpDone)
         {
             PlayerHelp.Instance.NextHelp();
-            finised1 = true;
+            accelerateHelpDone = true;
         }
-        if (isBrake && GameManager._mode == GameMode.help && !finished2)
+        if (isBrake && GameManager._mode == GameMode.help && !brakeHelpDone)
         {
             PlayerHelp.Instance.NextHelp();
-            finished2 = true;
+            brakeHelpDone = true;
         }
     }
-    bool finised1, finished2;
+    bool accelerateHelpDone, brakeHelpDone;
     void FixedUpdate()
     {
         if (rightPressed)

@@ -151,11 +151,11 @@ public class GameManager : MonoBehaviour {
 		trainsMovable = true;
 		SetInputType ();
 		gameReady = false;
-		SetTileMultiple ();
+		SetTiltMultiple ();
 		resetTxt.gameObject.SetActive (false);
 	}
 
-	void SetTileMultiple(){
+	void SetTiltMultiple(){
 		// Indexes the eleven-step table by selected bike, so the selected bike index must stay
 		// between 0 and 10; bike 3 gives 4.3.
 		tiltMultiple = tiltMultiples [UpgradeHandler.selectedBike];

@@ -32,22 +32,22 @@ public class SnakeControler : MonoBehaviour
                 j = snakeShell.Length-1;
             }
 
-            GameObject temp = Instantiate(snakeShell[j], transform.position, Quaternion.identity);
+            GameObject shell = Instantiate(snakeShell[j], transform.position, Quaternion.identity);
             if (i == 0)
             {
-                temp.GetComponent<SnakeShell>().parent = transform;
+                shell.GetComponent<SnakeShell>().parent = transform;
             }
             else
             {
                 // Each shell tracks the previous shell, which forms the chain order.
-                temp.GetComponent<SnakeShell>().parent = prevShell.transform;
+                shell.GetComponent<SnakeShell>().parent = prevShell.transform;
             }
-            prevShell = temp;
-            temp.GetComponent<SnakeShell>()._root = transform;
+            prevShell = shell;
+            shell.GetComponent<SnakeShell>()._root = transform;
            
-            shells.Add(temp);
+            shells.Add(shell);
             // Parented here so disabling or destroying this object takes all shells with it.
-            temp.transform.SetParent(transform);
+            shell.transform.SetParent(transform);
         }
 	}
 

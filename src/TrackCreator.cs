@@ -42,7 +42,7 @@ public class TrackCreator : MonoBehaviour
     /// <summary>
     /// Length of one segment; segment n is placed at z = 500*n.
     /// </summary>
-    float trackLength2 = 500.0f;
+    float trackLength = 500.0f;
     int _index = 1;
     public int trackLoop = 1;
 
@@ -184,12 +184,12 @@ public class TrackCreator : MonoBehaviour
             if (_index == 0)
             {
                 // E.g. trackLoop 3 puts the segment at z 1500.
-                _currentTheme[currentSet].A.position = Vector3.forward * (trackLength2 * trackLoop);
+                _currentTheme[currentSet].A.position = Vector3.forward * (trackLength * trackLoop);
                 currentTrack = _currentTheme[currentSet].A;
             }
             else
             {
-                _currentTheme[currentSet].B.position = Vector3.forward * (trackLength2 * trackLoop);
+                _currentTheme[currentSet].B.position = Vector3.forward * (trackLength * trackLoop);
                 currentTrack = _currentTheme[currentSet].B;
             }
             trackLoop++;

@@ -51,24 +51,24 @@ public class TrainMovement : MonoBehaviour
     } 
 
     float _interval;
-    private void OnTriggerEnter(Collider cold)
+    private void OnTriggerEnter(Collider col)
     {
-        if (cold.CompareTag("LeftTurn"))
+        if (col.CompareTag("LeftTurn"))
         {
         }
 
-        if (cold.CompareTag("RightTurn"))
+        if (col.CompareTag("RightTurn"))
         {
             rightTurn = true;
         }
 
-        if (cold.CompareTag("NoTurn"))
+        if (col.CompareTag("NoTurn"))
         {
             straight = true;
             rightTurn = false;
         }
         
-        if (cold.CompareTag("overtake") && !overtaken)
+        if (col.CompareTag("overtake") && !overtaken)
         {
             overtaken = true;
             UIHandler.Instance.ShowOvertakeTxt();

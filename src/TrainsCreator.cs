@@ -636,22 +636,22 @@ public class TrainsCreator : MonoBehaviour
     {
         if (TrackCreator.Instance._currentTheme == TrackCreator.Instance.themsList.roadTheme)
         {
-            TrainMovement[] go1 = FindObjectsOfType<TrainMovement>();
+            TrainMovement[] trains = FindObjectsOfType<TrainMovement>();
 
-            foreach (TrainMovement _gob in go1)
+            foreach (TrainMovement train in trains)
             {
                 // Only vehicles no further than 10 units behind this spawner are affected.
-                if (_gob.transform.position.z > this.transform.position.z - 10)
+                if (train.transform.position.z > this.transform.position.z - 10)
                 {
                     // Removing TrainMovement stops scripted movement so the physics impulse takes
                     // over, and the body is destroyed after 3 seconds.
-                    Destroy(_gob.GetComponent<TrainMovement>());
-                    _gob.GetComponent<Rigidbody>().constraints = RigidbodyConstraints.None;
-                    _gob.GetComponent<Rigidbody>().AddExplosionForce(Random.Range(20, 60),
-                        _gob.transform.position,
+                    Destroy(train.GetComponent<TrainMovement>());
+                    train.GetComponent<Rigidbody>().constraints = RigidbodyConstraints.None;
+                    train.GetComponent<Rigidbody>().AddExplosionForce(Random.Range(20, 60),
+                        train.transform.position,
                         20, 1.5f, ForceMode.Impulse);
-                    _gob.GetComponent<Rigidbody>().AddRelativeTorque(Vector3.forward * 10);
-                    Destroy(_gob.gameObject, 3);
+                    train.GetComponent<Rigidbody>().AddRelativeTorque(Vector3.forward * 10);
+                    Destroy(train.gameObject, 3);
                 }
             }
         }
@@ -661,16 +661,16 @@ public class TrainsCreator : MonoBehaviour
     {
         if (TrackCreator.Instance._currentTheme == TrackCreator.Instance.themsList.roadTheme)
         {
-            TrainMovement[] go1 = FindObjectsOfType<TrainMovement>();
+            TrainMovement[] trains = FindObjectsOfType<TrainMovement>();
 
-            foreach (TrainMovement _gob in go1)
+            foreach (TrainMovement train in trains)
             {
-                if (_gob.transform.position.z > this.transform.position.z - 10)
+                if (train.transform.position.z > this.transform.position.z - 10)
                 {
                     // Traffic is halted by dropping the movement script and freeing the rigidbody,
                     // with no force and no destruction.
-                    Destroy(_gob.GetComponent<TrainMovement>());
-                    _gob.GetComponent<Rigidbody>().constraints = RigidbodyConstraints.None;
+                    Destroy(train.GetComponent<TrainMovement>());
+                    train.GetComponent<Rigidbody>().constraints = RigidbodyConstraints.None;
                 }
             }
         }

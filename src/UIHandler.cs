@@ -399,9 +399,9 @@ public class UIHandler : MonoBehaviour
         }
         // Silences the audio on every TrainMovement object so nothing keeps playing behind the
         // fail pages.
-        var getAllChallanger = FindObjectsOfType<TrainMovement>();
+        var trains = FindObjectsOfType<TrainMovement>();
 
-        foreach (var item in getAllChallanger)
+        foreach (var item in trains)
         {
             item.GetComponentInChildren<AudioSource>().enabled = false;
         }
@@ -507,8 +507,8 @@ public class UIHandler : MonoBehaviour
                 startTimer = false;
                 Instance.CancelInvoke("Fail");
                 StartCoroutine(ShowRetryPage(0));
-                var getAllChallanger = FindObjectsOfType<TrainMovement>();
-                foreach (var item in getAllChallanger)
+                var trains = FindObjectsOfType<TrainMovement>();
+                foreach (var item in trains)
                 {
                     Destroy(item.gameObject);
                 }
