@@ -3,7 +3,7 @@ using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-public class MendTests : GameTest
+public class WiringTests : GameTest
 {
     [Fact]
     public void RoadThemeSetsTheTrafficBatchInterval()
