@@ -50,7 +50,6 @@ public class AiController : MonoBehaviour
         }
 
         RaycastHit hit;
-        hit = new RaycastHit();
         Debug.DrawRay(transform.position + (Vector3.right * 2f), Vector3.forward * 15f, Color.red);
         Debug.DrawRay(transform.position + (Vector3.right * -2f), Vector3.forward * 15f, Color.red);
         //for avoiding obstacles
